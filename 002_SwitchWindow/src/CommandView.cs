@@ -303,8 +303,8 @@ namespace SwitchWindow
             TestCommandResult result = command_invoke.TestCommand(inputted_command);
 
             // SuccessFileOpen runs the command here in command mode, but immediate mode runs only
-            // on plain Success.
-            if (result == TestCommandResult.Success || result == TestCommandResult.SuccessFileOpen)
+            // on SuccessCommandOpen.
+            if (result == TestCommandResult.SuccessCommandOpen || result == TestCommandResult.SuccessFileOpen)
             {
                 // Wait mode is left before Invoke, so the command acts on the window that was in
                 // front before typing.
@@ -339,14 +339,14 @@ namespace SwitchWindow
 
         /// <summary>
         /// This runs on every text update in immediate mode, so a command runs as soon as the
-        /// partial text tests as Success.
+        /// partial text tests as SuccessCommandOpen.
         /// </summary>
         void InputImmediateMode()
         {
             string cmd = this.InputBox.Text;
             CommandInvoke inv = this.main_form.CommandInvoke;
             TestCommandResult test_result = inv.TestCommand(cmd);
-            if (test_result == TestCommandResult.Success)
+            if (test_result == TestCommandResult.SuccessCommandOpen)
             {
                 this.InputBox.DroppedDown = false;
                 this.main_form.SetWaitMode(false);

@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace SwitchWindow
+{
+    static class Program
+    {
+        /// <summary>
+        /// 隠れたメインフォーム
+        /// </summary>
+        public static Form1 MainForm;
+
+        /// <summary>
+        /// The titles of this program's own windows, which the z-order list leaves out.
+        /// </summary>
+        public static List<string> window_name_list = new List<string>();
+
+        [STAThread]
+        static void Main()
+        {
+            window_name_list = new List<string>
+            {
+                Properties.Resources.AppName,
+                Properties.Resources.HintWndName,
+                Properties.Resources.LabelsBackWndName,
+                Properties.Resources.LabelsWndName,
+                Properties.Resources.OptionWndName,
+            };
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+
+            MainForm = new Form1();
+            Application.Run();
+        }
+    }
+}
