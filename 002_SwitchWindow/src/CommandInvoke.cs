@@ -65,7 +65,9 @@ namespace SwitchWindow
             if (System.IO.File.Exists(arg_list[0]))
             {
                 //: read file path
-                shell_argument = arg_list[0];
+                // Mono drops a leading drive letter when it starts a program, so the file is
+                // handed on by its full path.
+                shell_argument = System.IO.Path.GetFullPath(arg_list[0]);
                 arg_list.RemoveAt(0);
                 // Starts at 1 because after the RemoveAt the first leftover word sits at index 0
                 // and the others are joined onto it; ShortCutCommand only passes element 0.

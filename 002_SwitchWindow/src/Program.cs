@@ -14,19 +14,18 @@ namespace SwitchWindow
         /// <summary>
         /// The titles of this program's own windows, which the z-order list leaves out.
         /// </summary>
-        public static List<string> window_name_list = new List<string>();
+        public static List<string> window_name_list = new List<string>
+        {
+            Properties.Resources.AppName,
+            Properties.Resources.HintWndName,
+            Properties.Resources.LabelsBackWndName,
+            Properties.Resources.LabelsWndName,
+            Properties.Resources.OptionWndName,
+        };
 
         [STAThread]
         static void Main()
         {
-            window_name_list = new List<string>
-            {
-                Properties.Resources.AppName,
-                Properties.Resources.HintWndName,
-                Properties.Resources.LabelsBackWndName,
-                Properties.Resources.LabelsWndName,
-                Properties.Resources.OptionWndName,
-            };
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 

@@ -35,9 +35,9 @@ namespace SwitchWindow
         public static List<Command> GetSystemCommandList(Form1 main_form, CommandInvoke invoke)
         {
             List<Command> list = new List<Command>();
-            list.Add(new Command(new SystemCommand(invoke.UndoCommand), "undo", 0, "", "", "直前のコマンドを取り消します"));
-            list.Add(new Command(new SystemCommand(main_form.ReloadConfig), "reload", 0, "", "", "設定ファイルを読み込み直します"));
-            list.Add(new Command(new SystemCommand(main_form.Exit), "exit", 0, "", "", "Switch Windowを終了します"));
+            list.Add(new Command(new SystemCommand(() => invoke.UndoCommand()), "undo", 0, "", "", "直前のコマンドを取り消します"));
+            list.Add(new Command(new SystemCommand(() => main_form.ReloadConfig()), "reload", 0, "", "", "設定ファイルを読み込み直します"));
+            list.Add(new Command(new SystemCommand(() => main_form.Exit()), "exit", 0, "", "", "Switch Windowを終了します"));
             return list;
         }
     }
