@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.IO;
 using System.Threading;
 using Xunit;
@@ -10,13 +12,14 @@ using Xunit;
 namespace SwitchWindow.Tests
 {
     /// <summary>
-    /// A fresh current folder with an empty command/ in it, as the program expects beside it.
+    /// A fresh current folder with an empty command/ in it and the default settings, as the program expects beside it.
     /// The test output folder stays on PATH, so the taskbar helper is found from here too.
     /// </summary>
     public class TestFolder : IDisposable
     {
         static readonly string bin_dir = AppDomain.CurrentDomain.BaseDirectory;
         readonly string old_dir = Environment.CurrentDirectory;
+        readonly List<Process> windows = new List<Process>();
         public readonly string Path;
 
         public TestFolder()
@@ -29,6 +32,8 @@ namespace SwitchWindow.Tests
             {
                 Environment.SetEnvironmentVariable("PATH", bin_dir + ":" + path);
             }
+            // Settings left by an earlier test go back to the defaults.
+            Config.Load();
         }
 
         public void Write(string name, string text)
@@ -58,8 +63,30 @@ namespace SwitchWindow.Tests
             return File.ReadAllText(file).Trim();
         }
 
+        /// <summary>Opens an xterm with the title and waits until the window manager lists it.</summary>
+        public IntPtr OpenWindow(string title)
+        {
+            windows.Add(Process.Start("xterm", "-T \"" + title + "\" -geometry 40x10"));
+            Assert.True(WaitFor(() => FindWindow(title) != IntPtr.Zero), title + " did not open");
+            return FindWindow(title);
+        }
+
+        public static IntPtr FindWindow(string title)
+        {
+            return CommandPlugin.WinAPI.OrderWindowList().FirstOrDefault(hwnd => CommandPlugin.WinAPI.GetWindowTitle(hwnd) == title);
+        }
+
+        public static string ForegroundTitle()
+        {
+            return CommandPlugin.WinAPI.GetWindowTitle(CommandPlugin.WinAPI.GetForegroundWindow());
+        }
+
         public void Dispose()
         {
+            foreach (Process window in windows)
+            {
+                if (!window.HasExited) window.Kill();
+            }
             Environment.CurrentDirectory = old_dir;
             try { Directory.Delete(Path, true); } catch (IOException) { }
         }
