@@ -528,6 +528,7 @@ static KeySym keysym_of(int vk)
 	case 0x28: return XK_Down;
 	case 0x2E: return XK_Delete;
 	case 0x5B: return XK_Super_L;
+	case 0xBA: return XK_semicolon;
 	}
 	return NoSymbol;
 }

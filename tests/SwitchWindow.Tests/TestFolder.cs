@@ -54,6 +54,17 @@ namespace SwitchWindow.Tests
             return true;
         }
 
+        /// <summary>Handles window messages for the given time.</summary>
+        public static void Pump(int milliseconds)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < milliseconds)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
         /// <summary>Waits for a file that a started program writes, and reads it.</summary>
         public string ReadWhenWritten(string name)
         {
