@@ -11,7 +11,7 @@ namespace SwitchWindow.Tests
     /// </summary>
     public class FormTests : IDisposable
     {
-        const byte VK_RETURN = 0x0D, VK_SHIFT = 0x10, VK_CONTROL = 0x11, VK_ESCAPE = 0x1B, VK_RIGHT = 0x27, VK_OEM_1 = 0xBA;
+        const byte VK_RETURN = 0x0D, VK_SHIFT = 0x10, VK_CONTROL = 0x11, VK_MENU = 0x12, VK_ESCAPE = 0x1B, VK_RIGHT = 0x27, VK_OEM_1 = 0xBA;
         TestFolder folder = new TestFolder();
         IntPtr alpha, beta;
         Form1 form;
@@ -161,6 +161,28 @@ namespace SwitchWindow.Tests
             Assert.Equal(new[] { "L", "M" }, Config.CandidateCharList1);
             Assert.Equal(TestCommandResult.SuccessCommandOpen, form.CommandInvoke.TestCommand("fresh"));
             Assert.Equal(TestCommandResult.FailedCommandNotExist, form.CommandInvoke.TestCommand("rec x"));
+        }
+    
+        [Fact]
+        public void HotkeyShowsTheHintsAgainWhenResident()
+        {
+            Start("ContinuousMode=true\nHotKey=Control+Alt+J\n");
+            Press("", VK_ESCAPE);
+            Assert.True(TestFolder.WaitFor(() => TestFolder.ForegroundTitle() != Properties.Resources.HintWndName));
+
+            Press("J", VK_CONTROL, VK_MENU);
+
+            Assert.True(TestFolder.WaitFor(() => TestFolder.ForegroundTitle() == Properties.Resources.HintWndName));
+        }
+
+        [Fact]
+        public void ExitCommandEndsTheProgram()
+        {
+            Start("ContinuousMode=true\n");
+
+            form.CommandInvoke.Invoke("exit", InfoBuilder.CommandInfo);
+
+            Assert.True(TestFolder.WaitFor(() => Application.OpenForms.Count == 0));
         }
     }
 }
