@@ -26,8 +26,7 @@ typedef unsigned long HWND;
 
 /* ---------------------------------------------------------------- kernel32: ini files */
 
-typedef struct { char *line; } Line;
-typedef struct { Line *lines; int count; } IniText;
+typedef struct { char **lines; int count; } IniText;
 
 static void ini_read(const char *path, IniText *ini)
 {
@@ -38,15 +37,15 @@ static void ini_read(const char *path, IniText *ini)
 	char buf[4096];
 	while (fgets(buf, sizeof buf, f)) {
 		buf[strcspn(buf, "\r\n")] = 0;
-		ini->lines = realloc(ini->lines, sizeof(Line) * (ini->count + 1));
-		ini->lines[ini->count++].line = strdup(buf);
+		ini->lines = realloc(ini->lines, sizeof(char *) * (ini->count + 1));
+		ini->lines[ini->count++] = strdup(buf);
 	}
 	fclose(f);
 }
 
 static void ini_free(IniText *ini)
 {
-	for (int i = 0; i < ini->count; i++) free(ini->lines[i].line);
+	for (int i = 0; i < ini->count; i++) free(ini->lines[i]);
 	free(ini->lines);
 }
 
@@ -119,11 +118,11 @@ unsigned GetPrivateProfileString(const char *app, const char *key, const char *d
 	if (app == NULL || key == NULL) {
 		int full = 0;
 		for (int i = 0; i < ini.count && !full; i++) {
-			if (section_of(ini.lines[i].line, sect, sizeof sect)) {
+			if (section_of(ini.lines[i], sect, sizeof sect)) {
 				in_section = app && strcasecmp(sect, app) == 0;
 				if (app == NULL) full = !list_add(ret, size, &used, sect);
 			}
-			else if (app && in_section && entry_of(ini.lines[i].line, k, v, sizeof k)) {
+			else if (app && in_section && entry_of(ini.lines[i], k, v, sizeof k)) {
 				full = !list_add(ret, size, &used, k);
 			}
 		}
@@ -135,9 +134,9 @@ unsigned GetPrivateProfileString(const char *app, const char *key, const char *d
 	}
 
 	for (int i = 0; i < ini.count && !found; i++) {
-		if (section_of(ini.lines[i].line, sect, sizeof sect))
+		if (section_of(ini.lines[i], sect, sizeof sect))
 			in_section = strcasecmp(sect, app) == 0;
-		else if (in_section && entry_of(ini.lines[i].line, k, v, sizeof k) && strcasecmp(k, key) == 0)
+		else if (in_section && entry_of(ini.lines[i], k, v, sizeof k) && strcasecmp(k, key) == 0)
 			found = 1;
 	}
 	ini_free(&ini);
@@ -173,7 +172,7 @@ int WritePrivateProfileString(const char *app, const char *key, const char *valu
 	int in_section = 0, section_seen = 0, written = 0;
 
 	for (int i = 0; i < ini.count; i++) {
-		const char *line = ini.lines[i].line;
+		const char *line = ini.lines[i];
 		if (section_of(line, sect, sizeof sect)) {
 			if (in_section && !written && key && value) {
 				fprintf(f, "%s=%s\n", key, value);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 using CommandPlugin;
@@ -9,13 +10,11 @@ namespace SwitchWindow
     /// </summary>
     public class SystemCommandBuilder
     {
-        delegate void SystemAction();
-
         class SystemCommand : ICommand
         {
-            SystemAction action;
+            Action action;
 
-            public SystemCommand(SystemAction _action)
+            public SystemCommand(Action _action)
             {
                 this.action = _action;
             }
