@@ -61,21 +61,22 @@ namespace SwitchWindow.Tests
         public void WindowOperationsReachTheWindow()
         {
             WinAPI.MaximizeWindow(alpha);
-            Assert.True(TestFolder.WaitFor(() => WinAPI.IsZoomed(alpha)));
+            Assert.True(TestFolder.WaitFor(() => WinAPI.IsZoomed(alpha)), "maximize");
             WinAPI.ShowNormalWindow(alpha);
-            Assert.True(TestFolder.WaitFor(() => !WinAPI.IsZoomed(alpha)));
+            Assert.True(TestFolder.WaitFor(() => !WinAPI.IsZoomed(alpha)), "show normal");
 
             WinAPI.MoveWindow(alpha, 100, 120, 400, 300);
-            Assert.True(TestFolder.WaitFor(() => WinAPI.GetWindowRect(alpha).Location == new Point(100, 120)));
-            Assert.InRange(WinAPI.GetWindowRect(alpha).Width, 380, 400);
+            // An xterm keeps to whole character cells, so its width may come out a little short.
+            Assert.True(TestFolder.WaitFor(() => WinAPI.GetWindowRect(alpha).Location == new Point(100, 120)
+                                                 && WinAPI.GetWindowRect(alpha).Width > 380 && WinAPI.GetWindowRect(alpha).Width <= 400), "move " + WinAPI.GetWindowRect(alpha));
 
             WinAPI.MinimizeWindow(beta);
-            Assert.True(TestFolder.WaitFor(() => WinAPI.IsIconic(beta)));
+            Assert.True(TestFolder.WaitFor(() => WinAPI.IsIconic(beta)), "minimize");
             WinAPI.WakeupWindow(beta);
-            Assert.True(TestFolder.WaitFor(() => WinAPI.GetForegroundWindow() == beta));
+            Assert.True(TestFolder.WaitFor(() => WinAPI.GetForegroundWindow() == beta), "wake up");
 
             WinAPI.CloseWindow(beta);
-            Assert.True(TestFolder.WaitFor(() => TestFolder.FindWindow("test beta") == IntPtr.Zero));
+            Assert.True(TestFolder.WaitFor(() => TestFolder.FindWindow("test beta") == IntPtr.Zero), "close");
         }
     }
 }

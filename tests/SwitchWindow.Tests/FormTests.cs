@@ -20,6 +20,7 @@ namespace SwitchWindow.Tests
         {
             alpha = folder.OpenWindow("test alpha");
             beta = folder.OpenWindow("test beta");
+            folder.OpenWindow("test gamma");
             folder.Write("command.ini",
                 "[record]\ncommand=rec\npath=/bin/sh\nargument=-c \"echo %1 > out.txt\"\nmust_arg=1\n" +
                 "[hello]\ncommand=hi\npath=/bin/sh\nargument=-c \"echo hi > out.txt\"\nmust_arg=0\n");
@@ -39,7 +40,9 @@ namespace SwitchWindow.Tests
         {
             folder.Write("config.ini", "[config]\n" + config);
             form = new Form1();
-            Assert.True(TestFolder.WaitFor(() => TestFolder.ForegroundTitle() == Properties.Resources.HintWndName), "the hint view is not in front");
+            Form hint_view = Application.OpenForms.Cast<Form>().Single(open => open.Text == Properties.Resources.HintWndName);
+            // Mono takes the keyboard focus a moment after the window manager activates the form.
+            Assert.True(TestFolder.WaitFor(() => TestFolder.ForegroundTitle() == hint_view.Text && hint_view.ContainsFocus), "the hint view is not in front: " + TestFolder.ForegroundTitle() + " " + hint_view.ContainsFocus + " " + hint_view.Visible);
         }
 
         static string HintOf(IntPtr hwnd)
@@ -91,7 +94,6 @@ namespace SwitchWindow.Tests
         [Fact]
         public void ShortHintIsTakenAfterDetermineTime()
         {
-            IntPtr gamma = folder.OpenWindow("test gamma");
             Start("ContinuousMode=true\nCandidateCharList1=JK\nCandidateCharList2=J\nDetermineTime=300\n");
             IntPtr target = InfoBuilder.CommandInfo.window_list[InfoBuilder.CommandInfo.hint_list.IndexOf("J")].hwnd;
 

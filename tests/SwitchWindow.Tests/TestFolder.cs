@@ -74,12 +74,16 @@ namespace SwitchWindow.Tests
             return File.ReadAllText(file).Trim();
         }
 
-        /// <summary>Opens an xterm with the title and waits until the window manager lists it.</summary>
+        /// <summary>Opens an xterm with the title and waits until the window manager lists it and it is in front.</summary>
         public IntPtr OpenWindow(string title)
         {
             windows.Add(Process.Start("xterm", "-T \"" + title + "\" -geometry 40x10"));
             Assert.True(WaitFor(() => FindWindow(title) != IntPtr.Zero), title + " did not open");
-            return FindWindow(title);
+            // The window manager's focus on the new window is settled before a test goes on.
+            IntPtr hwnd = FindWindow(title);
+            CommandPlugin.WinAPI.WakeupWindow(hwnd);
+            Assert.True(WaitFor(() => CommandPlugin.WinAPI.GetForegroundWindow() == hwnd), title + " did not come to the front");
+            return hwnd;
         }
 
         public static IntPtr FindWindow(string title)
