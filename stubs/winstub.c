@@ -450,6 +450,16 @@ int ShowWindowAsync(HWND w, int cmd)
 	return 1;
 }
 
+/* The widths of the window manager's frame around w, or 0 without one. */
+static void frame_extents(HWND w, long *l, long *r, long *t, long *b)
+{
+	unsigned long n;
+	unsigned long *ext = property(w, "_NET_FRAME_EXTENTS", XA_CARDINAL, &n);
+	*l = *r = *t = *b = 0;
+	if (n == 4) { *l = ext[0]; *r = ext[1]; *t = ext[2]; *b = ext[3]; }
+	if (ext) XFree(ext);
+}
+
 /* The outer edges, frame included, in screen coordinates. */
 int GetWindowRect(HWND w, int rect[4])
 {
@@ -459,11 +469,8 @@ int GetWindowRect(HWND w, int rect[4])
 	memset(rect, 0, sizeof(int) * 4);
 	if (!XGetGeometry(display(), w, &root, &x, &y, &width, &height, &border, &depth)) return 0;
 	XTranslateCoordinates(display(), w, root, 0, 0, &x, &y, &child);
-	unsigned long n;
-	unsigned long *ext = property(w, "_NET_FRAME_EXTENTS", XA_CARDINAL, &n);
-	long l = 0, r = 0, t = 0, b = 0;
-	if (n == 4) { l = ext[0]; r = ext[1]; t = ext[2]; b = ext[3]; }
-	if (ext) XFree(ext);
+	long l, r, t, b;
+	frame_extents(w, &l, &r, &t, &b);
 	rect[0] = x - l;
 	rect[1] = y - t;
 	rect[2] = x + width + r;
@@ -475,11 +482,8 @@ int GetWindowRect(HWND w, int rect[4])
 int MoveWindow(HWND w, int x, int y, int width, int height, int repaint)
 {
 	w = client_of(w);
-	unsigned long n;
-	unsigned long *ext = property(w, "_NET_FRAME_EXTENTS", XA_CARDINAL, &n);
-	long l = 0, r = 0, t = 0, b = 0;
-	if (n == 4) { l = ext[0]; r = ext[1]; t = ext[2]; b = ext[3]; }
-	if (ext) XFree(ext);
+	long l, r, t, b;
+	frame_extents(w, &l, &r, &t, &b);
 	/* NorthWest gravity, x, y, width and height given, from a pager. */
 	send_wm(w, "_NET_MOVERESIZE_WINDOW", 1 | (0xF << 8) | (2 << 12), x, y,
 	        width - l - r > 1 ? width - l - r : 1, height - t - b > 1 ? height - t - b : 1);

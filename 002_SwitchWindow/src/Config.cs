@@ -56,11 +56,6 @@ namespace SwitchWindow
         /// <summary>ヒントを再表示するホットキー (ModifiedKey の文字列形式)</summary>
         public static string HotKey { get; private set; }
 
-        static Config()
-        {
-            Load();
-        }
-
         public static void Load()
         {
             IniFile ini = new IniFile(FILE_NAME);
