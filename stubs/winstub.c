@@ -500,7 +500,7 @@ int PostMessage(HWND w, int msg, void *wparam, void *lparam)
 }
 
 /* Painting is the X server's and Mono's own business here. */
-int InvalidateRect(HWND w, void *rect) { (void)w; (void)rect; return 1; }
+int InvalidateRect(HWND w, void *rect, int erase) { (void)w; (void)rect; (void)erase; return 1; }
 int UpdateWindow(HWND w) { (void)w; return 1; }
 int RedrawWindow(HWND w, void *rect, void *rgn, int flags) { (void)w; (void)rect; (void)rgn; (void)flags; return 1; }
 int LockWindowUpdate(HWND w) { (void)w; return 1; }

@@ -151,6 +151,7 @@ namespace CommandPlugin
 			// while this side waits for it to exit.
 			string stream_line = p.StandardOutput.ReadToEnd();
 			p.WaitForExit();
+			p.Dispose();
 
 			// On an error reply the list is left empty and the stored handles keep their previous
 			// values.

@@ -66,7 +66,7 @@ namespace CommandPlugin
 		[DllImport("user32.dll", EntryPoint = "GetDC")] public static extern IntPtr GetDC(IntPtr hWnd);
 		[DllImport("user32.dll", EntryPoint = "ReleaseDC")] public static extern IntPtr ReleaseDC(IntPtr hWnd, IntPtr hDc);
 		[DllImport("user32.dll", EntryPoint = "ValidateRect")] private static extern int ValidateRect(IntPtr hWnd, IntPtr lpRect);
-		[DllImport("user32.dll", EntryPoint = "InvalidateRect")] private static extern int InvalidateRect(IntPtr hWnd, IntPtr lpRect);
+		[DllImport("user32.dll", EntryPoint = "InvalidateRect")] private static extern int InvalidateRect(IntPtr hWnd, IntPtr lpRect, bool bErase);
 		[DllImport("user32.dll", EntryPoint = "LockWindowUpdate")] public static extern bool LockWindowUpdate(IntPtr hWnd);
 		
 		[DllImport("user32.dll", EntryPoint = "RedrawWindow")] private static extern bool RedrawWindow(IntPtr hWnd, ref RECT lprcUpdate, IntPtr hrgnUpdate, RDW rdw);
@@ -193,7 +193,7 @@ namespace CommandPlugin
 		/// </summary>
 		public static void RedrawWindow(IntPtr hwnd)
 		{ 
-			InvalidateRect(hwnd, IntPtr.Zero); 
+			InvalidateRect(hwnd, IntPtr.Zero, true); 
 			UpdateWindow(hwnd);
 		} 
 		

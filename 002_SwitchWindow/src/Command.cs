@@ -34,12 +34,12 @@ namespace SwitchWindow
         {
             string input_arg_str = "";
             string argument = string.Copy(this.argument);
-            for (int arg_no = 0; arg_no < input_arg_list.Count; arg_no++)
+            for (int arg_no = input_arg_list.Count - 1; arg_no >= 0; arg_no--)
             {
-                // Replacement runs in ascending order, so with ten or more arguments %1 also hits
-                // the start of %10.
+                // Replacement runs in descending order, so %10 is filled before %1 could hit its
+                // start.
                 argument = argument.Replace(string.Format("%{0}", arg_no + 1), input_arg_list[arg_no]);
-                input_arg_str += " " + input_arg_list[arg_no];
+                input_arg_str = " " + input_arg_list[arg_no] + input_arg_str;
             }
             argument = argument.Replace("%0", input_arg_str);
 

@@ -34,9 +34,9 @@ namespace SwitchWindow
       cmd_list.Clear();
       foreach (string command_exp in command_list)
       {
-        // Only the first '=' divides the key from the command. A command that itself contains '='
-        // is cut off at that sign. A line with no '=' throws at tmp[1].
-        string[] tmp = command_exp.Split('=');
+        // Only the first '=' divides the key from the command, so a command may itself contain
+        // '='. A line with no '=' throws at tmp[1].
+        string[] tmp = command_exp.Split(new char[] { '=' }, 2);
 
         ModifiedKey mk = new ModifiedKey();
         mk.Deserialize(tmp[0]);

@@ -55,8 +55,8 @@ namespace SwitchWindow
     /// </summary>
     private List<HintLabels> label_list = new List<HintLabels>();
     /// <summary>
-    /// The pool hands out 64 labels in a ring. Once more than 64 are taken between reuses, the
-    /// oldest labels are handed out again and lose their earlier text and position.
+    /// The pool starts with 64 labels, hands them out again from the first after each clear, and
+    /// grows when one showing takes more.
     /// </summary>
     private LabelPool label_pool = new LabelPool(64);
 
@@ -353,17 +353,17 @@ namespace SwitchWindow
         }
 
         // 重複回数分だけヒントを移動
-        if (Config.TaskbarPosition == TaskbarPosition.Top)
+        if (Config.TaskbarPosition == TaskbarPosition.Bottom)
         {
-          // The nth duplicate moves n times the label height plus the margin. For example, with
-          // height 20 and overlapped 2, it moves 50 pixels.
+          // The nth duplicate moves n times the label height plus the margin into the screen. For
+          // example, with height 20 and overlapped 2, it moves 50 pixels.
           a_label.Top = a_label.Top - (overlapped * (a_label.Height + OVERRAP_MARGIN));
           if (a_title != null)
           {
             a_title.Top = a_title.Top - (overlapped * (a_title.Height + OVERRAP_MARGIN));
           }
         }
-        else if (Config.TaskbarPosition == TaskbarPosition.Bottom)
+        else if (Config.TaskbarPosition == TaskbarPosition.Top)
         {
           a_label.Top = a_label.Top + (overlapped * (a_label.Height + OVERRAP_MARGIN));
           if (a_title != null)
@@ -380,6 +380,7 @@ namespace SwitchWindow
       // can hand them out again.
       this.Controls.Clear();
       label_list.Clear();
+      label_pool.Rewind();
     }
 
     public void SetHintList(TaskbarStatus taskbar,
@@ -487,11 +488,11 @@ namespace SwitchWindow
     {
       RectUtil rect = new RectUtil(new Point(0, 0), title_size);
 
-      if (Config.TaskbarPosition == TaskbarPosition.Left)
+      if (Config.TaskbarPosition == TaskbarPosition.Right)
       {
         rect.Top = hint_rect.Top; 
-        // On a left taskbar the title goes to the left of the hint, with its right edge
-        // HINT_TITLE_MARGIN away.
+        // On a right taskbar the title goes to the left of the hint, into the screen, with its
+        // right edge HINT_TITLE_MARGIN away.
         rect.Right = hint_rect.Left - HINT_TITLE_MARGIN;      // -10
       }
       else
@@ -523,7 +524,7 @@ namespace SwitchWindow
     // ラベル配列
     private List<Label>label_pool = new List<Label>();
     /// <summary>
-    /// use_index is the next slot to hand out and wraps to 0 once it reaches pool_num.
+    /// use_index is the next slot to hand out; a new label is added once it reaches pool_num.
     /// </summary>
     private int pool_num;
     private int use_index;
@@ -540,16 +541,23 @@ namespace SwitchWindow
 
     public Label GetNewLabel()
     {
+      if(use_index >= pool_num){
+        label_pool.Add(new Label());
+        pool_num++;
+      }
       Label ret = label_pool[use_index];
       // A reused label may have been hidden by Hide(), so it is made visible again before it is
       // returned.
       ret.Visible = true;
 
       use_index++;
-      if(use_index >= pool_num)
-        use_index = 0;
 
       return ret;
+    }
+
+    public void Rewind()
+    {
+      use_index = 0;
     }
 
     public void Dispose()

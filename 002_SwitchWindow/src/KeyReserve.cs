@@ -154,7 +154,7 @@ namespace SwitchWindow
             }
 
             // 各予約の件数を数える
-            Dictionary<ReserveItem, int> key_num = new Dictionary<ReserveItem, int>();
+            Dictionary<string, int> key_num = new Dictionary<string, int>();
 
 
             // Remembers which reservation each window matched, so the second pass does not run the
@@ -167,13 +167,13 @@ namespace SwitchWindow
                 if (matched_item != null)
                 {
                     window_item[window_list[internal_index]] = matched_item;
-                    if (!key_num.ContainsKey(matched_item))
+                    if (!key_num.ContainsKey(matched_item.key))
                     {
-                        key_num[matched_item] = 0;
+                        key_num[matched_item.key] = 0;
                     }
-                    // Counts windows per matching reservation; a count of two or more means
-                    // numbered hints are needed.
-                    key_num[matched_item]++;
+                    // Counts windows per reserved key, over every reservation that shares it; a
+                    // count of two or more means numbered hints are needed.
+                    key_num[matched_item.key]++;
                 }
             }
 
@@ -189,10 +189,10 @@ namespace SwitchWindow
                             ReserveItem matched_item = window_item[window_list[internal_index]];
                             // 予約数が多い場合
                             str = matched_item.key;
-                            // With several windows on one reservation, the first unused suffix is
+                            // With several windows on one key, the first unused suffix is
                             // appended, e.g. key "A" with three windows gives "A1", "A2", "A3".
                             // Hints already taken are skipped.
-                            if (key_num[matched_item] >= 2)
+                            if (key_num[matched_item.key] >= 2)
                             {
                                 int reserve_index = 1;
                                 do

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -8,7 +9,7 @@ using Xunit;
 namespace SwitchWindow.Tests
 {
     /// <summary>
-    /// The taskbar reader, the window lists and the window operations on real X windows.
+    /// The taskbar reader, the window lists, the hint labels and the window operations on real X windows.
     /// </summary>
     public class DesktopTests : IDisposable
     {
@@ -36,6 +37,31 @@ namespace SwitchWindow.Tests
             Assert.Equal(new Size(160, 24), button.buttonRect.Size);
             Assert.Equal(0, button.buttonRect.Top);
             Assert.Equal(TaskbarPosition.Top, taskbar.GetTaskbarPosition());
+        }
+
+        [Fact]
+        public void TaskbarLabelsGoIntoTheScreenAndEachWindowKeepsItsOwn()
+        {
+            folder.Write("config.ini", "[config]\nShowDesktopHint=false\nTaskbarTitleFormat=%1\nTaskbarPosition=Top\n");
+            Config.Load();
+            TaskbarStatus taskbar = new TaskbarStatus();
+            // More windows than the form's 64 labels hold, the later ones grouped on the first one's button.
+            List<TaskWindow> buttons = taskbar.EnumTaskbarWindows();
+            while (buttons.Count < 33) buttons.Add(buttons[0]);
+            List<string> hints = buttons.Select((button, i) => "H" + i).ToList();
+            List<string> titles = buttons.Select((button, i) => "T" + i).ToList();
+            HintLabelsForm form = new HintLabelsForm();
+            form.OnReloadConfig();
+            Func<string, Control> label = text => form.Controls.Cast<Control>().Single(control => control.Text == text);
+
+            form.SetHintList(taskbar, hints, titles, titles);
+            Assert.Equal(66, form.Controls.Count);
+            Assert.True(label("H32").Top > label("H0").Top, "a grouped hint goes up off a top taskbar");
+
+            Config.TaskbarPosition = TaskbarPosition.Left;
+            form.SetHintList(taskbar, hints, titles, titles);
+            Assert.True(label("T1").Left > label("H1").Left, "a title goes left off a left taskbar");
+            form.Dispose();
         }
 
         [Fact]

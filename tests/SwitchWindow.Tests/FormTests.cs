@@ -106,11 +106,11 @@ namespace SwitchWindow.Tests
         [Fact]
         public void HintWithControlRunsItsHintCommand()
         {
-            Start("ContinuousMode=true\n[hint_command]\nControl = rec %1\n");
+            Start("ContinuousMode=true\n[hint_command]\nControl = rec x=%1\n");
 
             Press(HintOf(alpha), VK_CONTROL);
 
-            Assert.Equal(HintOf(alpha), folder.ReadWhenWritten("out.txt"));
+            Assert.Equal("x=" + HintOf(alpha), folder.ReadWhenWritten("out.txt"));
         }
 
         [Fact]

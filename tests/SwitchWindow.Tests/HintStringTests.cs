@@ -30,7 +30,8 @@ namespace SwitchWindow.Tests
         public void ReservedHintsAreNumberedAndKeptBetweenShowings()
         {
             folder.Write("config.ini", "[config]\nCandidateCharList1=AB\nCandidateCharList2=C\n");
-            folder.Write("reserve.ini", "[r1]\nkey=z\ntitle=alpha\nexe_path=\n[r2]\nkey=y\ntitle=^be.*a$\nexe_path=bin/b\nuse_regex=true\n");
+            folder.Write("reserve.ini", "[r1]\nkey=z\ntitle=alpha\nexe_path=\n[r2]\nkey=y\ntitle=^be.*a$\nexe_path=bin/b\nuse_regex=true\n" +
+                "[r3]\nkey=x\ntitle=kappa\nexe_path=\n[r4]\nkey=x\ntitle=omega\nexe_path=\n");
             Config.Load();
             HintString hint_string = new HintString();
             hint_string.LoadReserve();
@@ -40,6 +41,9 @@ namespace SwitchWindow.Tests
                 hint_string.GetHintStringList(new List<TaskWindow> { Window(1, "alpha"), beta, gamma, Window(4, "alpha") }));
             Assert.Equal(new[] { "B", "A", "Y" },
                 hint_string.GetHintStringList(new List<TaskWindow> { Window(5, "delta"), gamma, beta }));
+            // Two reservations that share a key, one window each, number their hints too.
+            Assert.Equal(new[] { "X1", "X2" },
+                hint_string.GetHintStringList(new List<TaskWindow> { Window(6, "kappa"), Window(7, "omega") }));
         }
 
         [Fact]
