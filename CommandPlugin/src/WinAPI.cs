@@ -288,8 +288,7 @@ namespace CommandPlugin
 			GetWindowRect(hwnd, out win_rect);
 			// The result carries position and size. Example: edges 100,50 to 300,250 give a
 			// 200x200 rectangle at 100,50.
-			Rectangle rect = new Rectangle(win_rect.left, win_rect.top, (win_rect.right - win_rect.left), (win_rect.bottom - win_rect.top));
-			return rect;
+			return new Rectangle(win_rect.left, win_rect.top, (win_rect.right - win_rect.left), (win_rect.bottom - win_rect.top));
 		}
 
 		public static void MoveWindow(IntPtr target_hwnd, int x, int y, int width, int height)

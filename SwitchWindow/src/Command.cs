@@ -33,7 +33,7 @@ namespace SwitchWindow
         private string ReplaceBaseArgument(List<string> input_arg_list)
         {
             string input_arg_str = "";
-            string argument = string.Copy(this.argument);
+            string argument = this.argument;
             for (int arg_no = input_arg_list.Count - 1; arg_no >= 0; arg_no--)
             {
                 // Replacement runs in descending order, so %10 is filled before %1 could hit its

@@ -115,8 +115,7 @@ namespace SwitchWindow
         private List<string> SplitCommandString(string command_str)
         {
             command_str = command_str.Trim();
-            List<string> arg_list = GetQuotedStringList(command_str);
-            return arg_list;
+            return GetQuotedStringList(command_str);
         }
         /// <summary>
         /// Matches a double-quoted run of at least one character; empty quotes "" are not matched
@@ -136,7 +135,7 @@ namespace SwitchWindow
             List<string> arg_list = SplitCommandString(command_str);
             // Split on single spaces never returns an empty list, so index 0 is always there, even
             // for empty input.
-            string input_str = string.Copy(arg_list[0]);
+            string input_str = arg_list[0];
             TestCommandResult t_res;
 
             if (check_file_path.IsMatch(input_str))
@@ -181,23 +180,23 @@ namespace SwitchWindow
             }
 
             // Consecutive spaces give empty entries, which are kept in the list.
-            string[] arg_list2 = input_arg.Split(' ');
-            List<string> command_list = new List<string>();
-            foreach (string input in arg_list2)
+            string[] arg_array = input_arg.Split(' ');
+            List<string> arg_list = new List<string>();
+            foreach (string input in arg_array)
             {
                 // A placeholder is restored only when it forms a whole word; one touching other
                 // text stays as ###n###.
                 if (quoted_dic.ContainsKey(input))
                 {
-                    command_list.Add(quoted_dic[input]);
+                    arg_list.Add(quoted_dic[input]);
                 }
                 else
                 {
-                    command_list.Add(input);
+                    arg_list.Add(input);
                 }
-                Console.WriteLine("{0}", command_list[command_list.Count - 1]);
+                Console.WriteLine("{0}", arg_list[arg_list.Count - 1]);
             }
-            return command_list;
+            return arg_list;
         }
     }
 }

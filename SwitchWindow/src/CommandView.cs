@@ -450,7 +450,7 @@ namespace SwitchWindow
                 // replacing the mode-change tooltip with help text.
                 if (this.InputBox.Text.EndsWith(" "))
                 {
-                    string text_backup = string.Copy(this.InputBox.Text);
+                    string text_backup = this.InputBox.Text;
                     this.last_input_text = text_backup;
                     ShowToolTip(ToolTipIcon.Warning, "モード変更", "引数を入力できるようにコマンドモードに移行しました");
                     this.SetCommandMode();
@@ -519,7 +519,7 @@ namespace SwitchWindow
             {
                 string help = inv.Complement.GetHelp(text);
                 this.ShowToolTip(ToolTipIcon.Info, text, help);
-                last_input_text = string.Copy(text);
+                last_input_text = text;
             }
         }
     }

@@ -49,7 +49,7 @@ namespace SwitchWindow
     #region 文字列置換
     internal string Replace(string command_str)
     {
-      string ret = string.Copy(command_str);
+      string ret = command_str;
 
       // The macros are applied one after another in dictionary order. A replacement that contains
       // another macro's name may be expanded again.
@@ -73,9 +73,9 @@ namespace SwitchWindow
 
     public List<string> GetCandidate()
     {
-      List<string> command_list = new List<string>(macro_map.Keys);
+      List<string> name_list = new List<string>(macro_map.Keys);
 
-      return command_list;
+      return name_list;
     }
 
     #endregion
@@ -107,14 +107,14 @@ namespace SwitchWindow
 
     public List<string> GetCandidate()
     {
-      List<string> command_list = new List<string>();
+      List<string> name_list = new List<string>();
 
       foreach (Command cmd in this.command_list)
       {
-        command_list.Add(cmd.command_name);
+        name_list.Add(cmd.command_name);
       }
 
-      return command_list;
+      return name_list;
     }
 
     public void AddRange(IEnumerable<Command> new_cmd_list)

@@ -35,14 +35,14 @@ namespace SwitchWindow
       foreach (string command_exp in command_list)
       {
         // Only the first '=' divides the key from the command, so a command may itself contain
-        // '='. A line with no '=' throws at tmp[1].
-        string[] tmp = command_exp.Split(new char[] { '=' }, 2);
+        // '='. A line with no '=' throws at key_and_command[1].
+        string[] key_and_command = command_exp.Split(new char[] { '=' }, 2);
 
         ModifiedKey mk = new ModifiedKey();
-        mk.Deserialize(tmp[0]);
+        mk.Deserialize(key_and_command[0]);
 
         // Equal ModifiedKey values overwrite each other, so the last line wins.
-        cmd_list[mk] = tmp[1].Trim();
+        cmd_list[mk] = key_and_command[1].Trim();
       }
     }
 

@@ -177,8 +177,7 @@ namespace SwitchWindow
         private void PlaceAtCorner()
         {
             Rectangle tray_rect = InfoBuilder.Taskbar.GetShellTrayRect();
-            Rectangle screen_rect = Screen.PrimaryScreen.Bounds;
-            int screen_height = screen_rect.Height;
+            int screen_height = Screen.PrimaryScreen.Bounds.Height;
             int screen_width = Screen.PrimaryScreen.Bounds.Width;
             int right_margin = 0;
             int bottom_margin = 0;
@@ -285,7 +284,7 @@ namespace SwitchWindow
 
             // After DetermineTime ms without input, the first selected hint whose whole text has
             // been typed is committed, e.g. "A" when "A1" and "A2" also remain.
-            if ( diff > (int)Config.DetermineTime )
+            if ( diff > Config.DetermineTime )
             {
                 System.Console.WriteLine(diff);
                 foreach (int index in info.selected_indices)
@@ -306,11 +305,10 @@ namespace SwitchWindow
         /// <param name="key"></param>
         private void NormalKeyProcess(ModifiedKey key)
         {
-            Keys _KeyData = key.KeyCode;
             String KEY = key.KeyStr;
             CommandInfo info = InfoBuilder.CommandInfo;
 
-            switch (_KeyData)
+            switch (key.KeyCode)
             {
                 // Backspaceキー/Escキー/Ctrl-[キー
                 case Keys.Back:
@@ -549,7 +547,7 @@ namespace SwitchWindow
                 case 0x101:
                     // Alt key-down and key-up messages are dropped, both plain and system ones, so
                     // they never reach the form.
-                    if (m.WParam == (IntPtr)0x12)
+                    if (m.WParam == (IntPtr)Keys.Menu)
                     {
                         System.Console.WriteLine("Ignore ALT key"); 
                         return;
